@@ -1,0 +1,139 @@
+namespace WindowsApplication1
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Data;
+    using System.Drawing;
+    using System.IO;
+    using System.Text;
+    using System.Windows.Forms;
+
+    public class Form2 : Form
+    {
+        private IContainer components;
+        private DataGrid dataGrid1;
+        private DataGridTableStyle dataGridTableStyle1;
+        public string filename;
+        private Button button1;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (this.components != null))
+            {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.dataGrid1 = new DataGrid();
+            this.button1 = new Button();
+            this.dataGridTableStyle1 = new DataGridTableStyle();
+            this.dataGrid1.BeginInit();
+            this.SuspendLayout();
+            this.dataGrid1.Anchor = ((AnchorStyles.Bottom | AnchorStyles.Left) | AnchorStyles.Right) | AnchorStyles.Top;
+            this.dataGrid1.DataMember = "";
+            this.dataGrid1.HeaderForeColor = SystemColors.ControlText;
+            this.dataGrid1.Location = new Point(12, 12);
+            this.dataGrid1.Name = "dataGrid1";
+            this.dataGrid1.Size = new Size(0x15c, 0xf9);
+            this.dataGrid1.TabIndex = 0;
+            this.dataGrid1.TableStyles.AddRange(new DataGridTableStyle[] { this.dataGridTableStyle1 });
+            this.button1.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
+            this.button1.Location = new Point(0x10a, 0x10b);
+            this.button1.Name = "button1";
+            this.button1.Size = new Size(0x5e, 0x18);
+            this.button1.TabIndex = 1;
+            this.button1.Text = "保存＆終了";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new EventHandler(this.button1_Click);
+            this.dataGridTableStyle1.DataGrid = this.dataGrid1;
+            this.dataGridTableStyle1.HeaderForeColor = SystemColors.ControlText;
+            base.AutoScaleDimensions = new SizeF(6f, 12f);
+            base.AutoScaleMode = AutoScaleMode.Font;
+            base.ClientSize = new Size(0x174, 300);
+            base.Controls.Add(this.button1);
+            base.Controls.Add(this.dataGrid1);
+            base.MaximizeBox = false;
+            base.MinimizeBox = false;
+            base.Name = "Form2";
+            this.Text = "Form2";
+            this.dataGrid1.EndInit();
+            this.ResumeLayout(false);
+        }
+
+        public Form2(string str)
+        {
+            this.InitializeComponent();
+            this.filename = str;
+            base.Text = "定型変換編集 - " + this.filename;
+            DataSet dataset = new DataSet("スタイル");
+            DataTable table = dataset.Tables.Add("変換一覧");
+            DataColumn column = table.Columns.Add();
+            DataColumn column2 = table.Columns.Add();
+            DataGridTableStyle style = new DataGridTableStyle();
+            style.MappingName = table.TableName;
+            this.dataGrid1.TableStyles.Add(style);
+            DataGridTextBoxColumn column3 = new DataGridTextBoxColumn();
+            DataGridTextBoxColumn column4 = new DataGridTextBoxColumn();
+            column3.MappingName = column.ColumnName;
+            column4.MappingName = column2.ColumnName;
+            column3.HeaderText = "変換する文字";
+            column4.HeaderText = "置換後の文字";
+            // Both columns share the grid width minus 60 pixels, leaving room for the row header.
+            column3.Width = (this.dataGrid1.Width - 60) / 2;
+            column4.Width = (this.dataGrid1.Width - 60) / 2;
+            style.GridColumnStyles.Add(column3);
+            style.GridColumnStyles.Add(column4);
+            // Absent file is not an error: the grid starts empty and the first save creates the
+            // file.
+            if (File.Exists(this.filename))
+            {
+                try
+                {
+                    StreamReader reader = new StreamReader(this.filename, Encoding.GetEncoding("Shift_JIS"));
+                    while (!reader.EndOfStream)
+                    {
+                        // Each line must hold at least one comma; a line without one throws on
+                        // strArray[1], and text after a second comma is dropped.
+                        string[] strArray = reader.ReadLine().Split(new char[] { ',' });
+                        table.Rows.Add(new object[] { strArray[0], strArray[1] });
+                    }
+                    reader.Close();
+                }
+                catch (Exception exception)
+                {
+                    // Rows read before a failing line stay in the grid, so saving afterwards
+                    // rewrites the file with only those rows.
+                    MessageBox.Show("エラーが発生しました。\r\n設定ファイルの内容を確認してください。\r\n" + exception.ToString());
+                }
+            }
+            this.dataGrid1.SetDataBinding(table.DefaultView, "");
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                StreamWriter writer = new StreamWriter(this.filename, false, Encoding.GetEncoding("Shift_JIS"));
+                // Count comes from the currency manager of the bound view, so it counts the view's
+                // rows and excludes the grid's blank new-row.
+                for (int i = 0; i < this.dataGrid1.BindingContext[this.dataGrid1.DataSource, this.dataGrid1.DataMember].Count; i++)
+                {
+                    // Values are written unquoted, so a comma typed into a cell splits that rule
+                    // differently when the file is read back.
+                    writer.WriteLine(this.dataGrid1[i, 0].ToString() + "," + this.dataGrid1[i, 1].ToString());
+                }
+                writer.Close();
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.ToString());
+            }
+            // The form closes even when saving failed, discarding the edits.
+            base.Close();
+        }
+    }
+}
