@@ -93,15 +93,16 @@ namespace WindowsApplication1
             {
                 try
                 {
-                    StreamReader reader = new StreamReader(this.filename, Encoding.GetEncoding("Shift_JIS"));
-                    while (!reader.EndOfStream)
+                    using (StreamReader reader = new StreamReader(this.filename, Encoding.GetEncoding("Shift_JIS")))
                     {
-                        // Each line must hold at least one comma; a line without one throws on
-                        // strArray[1], and text after a second comma is dropped.
-                        string[] strArray = reader.ReadLine().Split(new char[] { ',' });
-                        table.Rows.Add(new object[] { strArray[0], strArray[1] });
+                        while (!reader.EndOfStream)
+                        {
+                            // Each line must hold at least one comma; a line without one throws on
+                            // strArray[1], and text after a second comma is dropped.
+                            string[] strArray = reader.ReadLine().Split(new char[] { ',' });
+                            table.Rows.Add(new object[] { strArray[0], strArray[1] });
+                        }
                     }
-                    reader.Close();
                 }
                 catch (Exception exception)
                 {

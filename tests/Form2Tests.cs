@@ -117,5 +117,21 @@ namespace WindowsApplication1
             Assert.True(form.IsDisposed);
             Assert.False(File.Exists(path));
         }
+
+        [Fact]
+        public void SaveAfterFailedLoadKeepsRowsReadBefore()
+        {
+            string path = TempPath();
+            File.WriteAllLines(path, new[] { "a,b", "nocomma", "c,d" }, ShiftJis);
+            Form2 form = null;
+            Assert.True(ShowsMessage(() => form = new Form2(path)));
+            Assert.Equal(1, View(form).Count);
+            Assert.Equal("a", Grid(form)[0, 0]);
+            Assert.Equal("b", Grid(form)[0, 1]);
+
+            Assert.False(ShowsMessage(() => Save(form)));
+            Assert.Equal(new[] { "a,b" }, File.ReadAllLines(path, ShiftJis));
+            File.Delete(path);
+        }
     }
 }
