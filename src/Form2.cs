@@ -97,9 +97,13 @@ namespace WindowsApplication1
                     {
                         while (!reader.EndOfStream)
                         {
-                            // Each line must hold at least one comma; a line without one throws on
-                            // strArray[1], and text after a second comma is dropped.
+                            // A line without a comma, such as a blank one, is skipped; text after a
+                            // second comma is dropped.
                             string[] strArray = reader.ReadLine().Split(new char[] { ',' });
+                            if (strArray.Length < 2)
+                            {
+                                continue;
+                            }
                             table.Rows.Add(new object[] { strArray[0], strArray[1] });
                         }
                     }
@@ -118,22 +122,25 @@ namespace WindowsApplication1
         {
             try
             {
-                StreamWriter writer = new StreamWriter(this.filename, false, Encoding.GetEncoding("Shift_JIS"));
-                // Count comes from the currency manager of the bound view, so it counts the view's
-                // rows and excludes the grid's blank new-row.
-                for (int i = 0; i < this.dataGrid1.BindingContext[this.dataGrid1.DataSource, this.dataGrid1.DataMember].Count; i++)
+                using (StreamWriter writer = new StreamWriter(this.filename, false, Encoding.GetEncoding("Shift_JIS")))
                 {
-                    // Values are written unquoted, so a comma typed into a cell splits that rule
-                    // differently when the file is read back.
-                    writer.WriteLine(this.dataGrid1[i, 0].ToString() + "," + this.dataGrid1[i, 1].ToString());
+                    // Count comes from the currency manager of the bound view, so it counts the view's
+                    // rows and excludes the grid's blank new-row.
+                    for (int i = 0; i < this.dataGrid1.BindingContext[this.dataGrid1.DataSource, this.dataGrid1.DataMember].Count; i++)
+                    {
+                        // Values are written unquoted, so a comma typed into a cell splits that rule
+                        // differently when the file is read back.
+                        writer.WriteLine(this.dataGrid1[i, 0].ToString() + "," + this.dataGrid1[i, 1].ToString());
+                    }
+                    writer.Close();
                 }
-                writer.Close();
             }
             catch (Exception exception)
             {
+                // The form stays open with the edits, so saving can be tried again.
                 MessageBox.Show(exception.ToString());
+                return;
             }
-            // The form closes even when saving failed, discarding the edits.
             base.Close();
         }
     }

@@ -108,29 +108,35 @@ namespace WindowsApplication1
         }
 
         [Fact]
-        public void FailedSaveShowsMessageAndCloses()
+        public void FailedSaveShowsMessageAndKeepsEditsForRetry()
         {
             string path = Path.Combine(TempPath(), "rules.txt");
             Form2 form = new Form2(path);
             AddRule(form, "a", "b");
             Assert.True(ShowsMessage(() => Save(form)));
-            Assert.True(form.IsDisposed);
+            Assert.False(form.IsDisposed);
             Assert.False(File.Exists(path));
+
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            Assert.False(ShowsMessage(() => Save(form)));
+            Assert.True(form.IsDisposed);
+            Assert.Equal(new[] { "a,b" }, File.ReadAllLines(path, ShiftJis));
+            Directory.Delete(Path.GetDirectoryName(path), true);
         }
 
         [Fact]
-        public void SaveAfterFailedLoadKeepsRowsReadBefore()
+        public void LinesWithoutCommaAreSkippedAndLaterRulesKept()
         {
             string path = TempPath();
-            File.WriteAllLines(path, new[] { "a,b", "nocomma", "c,d" }, ShiftJis);
+            File.WriteAllLines(path, new[] { "a,b", "", "nocomma", "c,d", "" }, ShiftJis);
             Form2 form = null;
-            Assert.True(ShowsMessage(() => form = new Form2(path)));
-            Assert.Equal(1, View(form).Count);
-            Assert.Equal("a", Grid(form)[0, 0]);
-            Assert.Equal("b", Grid(form)[0, 1]);
+            Assert.False(ShowsMessage(() => form = new Form2(path)));
+            Assert.Equal(2, View(form).Count);
+            Assert.Equal("c", Grid(form)[1, 0]);
+            Assert.Equal("d", Grid(form)[1, 1]);
 
             Assert.False(ShowsMessage(() => Save(form)));
-            Assert.Equal(new[] { "a,b" }, File.ReadAllLines(path, ShiftJis));
+            Assert.Equal(new[] { "a,b", "c,d" }, File.ReadAllLines(path, ShiftJis));
             File.Delete(path);
         }
     }
