@@ -132,7 +132,6 @@ namespace WindowsApplication1
                         // differently when the file is read back.
                         writer.WriteLine(this.dataGrid1[i, 0].ToString() + "," + this.dataGrid1[i, 1].ToString());
                     }
-                    writer.Close();
                 }
             }
             catch (Exception exception)
