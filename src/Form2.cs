@@ -64,29 +64,29 @@ namespace WindowsApplication1
             this.ResumeLayout(false);
         }
 
-        public Form2(string str)
+        public Form2(string filename)
         {
             this.InitializeComponent();
-            this.filename = str;
+            this.filename = filename;
             base.Text = "定型変換編集 - " + this.filename;
             DataSet dataset = new DataSet("スタイル");
             DataTable table = dataset.Tables.Add("変換一覧");
-            DataColumn column = table.Columns.Add();
-            DataColumn column2 = table.Columns.Add();
+            DataColumn fromColumn = table.Columns.Add();
+            DataColumn toColumn = table.Columns.Add();
             DataGridTableStyle style = new DataGridTableStyle();
             style.MappingName = table.TableName;
             this.dataGrid1.TableStyles.Add(style);
-            DataGridTextBoxColumn column3 = new DataGridTextBoxColumn();
-            DataGridTextBoxColumn column4 = new DataGridTextBoxColumn();
-            column3.MappingName = column.ColumnName;
-            column4.MappingName = column2.ColumnName;
-            column3.HeaderText = "変換する文字";
-            column4.HeaderText = "置換後の文字";
+            DataGridTextBoxColumn fromColumnStyle = new DataGridTextBoxColumn();
+            DataGridTextBoxColumn toColumnStyle = new DataGridTextBoxColumn();
+            fromColumnStyle.MappingName = fromColumn.ColumnName;
+            toColumnStyle.MappingName = toColumn.ColumnName;
+            fromColumnStyle.HeaderText = "変換する文字";
+            toColumnStyle.HeaderText = "置換後の文字";
             // Both columns share the grid width minus 60 pixels, leaving room for the row header.
-            column3.Width = (this.dataGrid1.Width - 60) / 2;
-            column4.Width = (this.dataGrid1.Width - 60) / 2;
-            style.GridColumnStyles.Add(column3);
-            style.GridColumnStyles.Add(column4);
+            fromColumnStyle.Width = (this.dataGrid1.Width - 60) / 2;
+            toColumnStyle.Width = (this.dataGrid1.Width - 60) / 2;
+            style.GridColumnStyles.Add(fromColumnStyle);
+            style.GridColumnStyles.Add(toColumnStyle);
             // Absent file is not an error: the grid starts empty and the first save creates the
             // file.
             if (File.Exists(this.filename))
@@ -99,12 +99,12 @@ namespace WindowsApplication1
                         {
                             // A line without a comma, such as a blank one, is skipped; text after a
                             // second comma is dropped.
-                            string[] strArray = reader.ReadLine().Split(new char[] { ',' });
-                            if (strArray.Length < 2)
+                            string[] fields = reader.ReadLine().Split(new char[] { ',' });
+                            if (fields.Length < 2)
                             {
                                 continue;
                             }
-                            table.Rows.Add(new object[] { strArray[0], strArray[1] });
+                            table.Rows.Add(new object[] { fields[0], fields[1] });
                         }
                     }
                 }
