@@ -38,13 +38,13 @@ namespace WindowsApplication1
             this.dataGrid1.HeaderForeColor = SystemColors.ControlText;
             this.dataGrid1.Location = new Point(12, 12);
             this.dataGrid1.Name = "dataGrid1";
-            this.dataGrid1.Size = new Size(0x15c, 0xf9);
+            this.dataGrid1.Size = new Size(348, 249);
             this.dataGrid1.TabIndex = 0;
             this.dataGrid1.TableStyles.AddRange(new DataGridTableStyle[] { this.dataGridTableStyle1 });
             this.button1.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
-            this.button1.Location = new Point(0x10a, 0x10b);
+            this.button1.Location = new Point(266, 267);
             this.button1.Name = "button1";
-            this.button1.Size = new Size(0x5e, 0x18);
+            this.button1.Size = new Size(94, 24);
             this.button1.TabIndex = 1;
             this.button1.Text = "保存＆終了";
             this.button1.UseVisualStyleBackColor = true;
@@ -53,7 +53,7 @@ namespace WindowsApplication1
             this.dataGridTableStyle1.HeaderForeColor = SystemColors.ControlText;
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x174, 300);
+            base.ClientSize = new Size(372, 300);
             base.Controls.Add(this.button1);
             base.Controls.Add(this.dataGrid1);
             base.MaximizeBox = false;
